@@ -1,0 +1,8 @@
+namespace CardReader.Core
+{
+    public enum Destination : byte
+    {
+        Card,
+        Terminal
+    }
+}

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Web.Http;
+using System.Web.Http.Tracing;
 
 namespace CardReader.Controller
 {

@@ -87,7 +87,7 @@ namespace CardReader.Controller
         [ResponseType(typeof(List<DeviceData>))]
         public IHttpActionResult GetDevices()
         {
-            return Invoke(() =>
+            return Invoke<IHttpActionResult>(() =>
             {
                 try
                 {
@@ -174,7 +174,7 @@ namespace CardReader.Controller
         [ResponseType(typeof(ushort))]
         public IHttpActionResult FindPortAutomatically(string uniqueName, ushort readerNumber = 1)
         {
-            return Invoke(() =>
+            return Invoke<IHttpActionResult>(() =>
             {
                 try
                 {
@@ -201,7 +201,7 @@ namespace CardReader.Controller
         public IHttpActionResult Setup(string uniqueName, ushort readerNumber = 1,
             ushort readerPortNumber = 150)
         {
-            return Invoke(() =>
+            return Invoke<IHttpActionResult>(() =>
             {
                 try
                 {
@@ -227,7 +227,7 @@ namespace CardReader.Controller
         [ResponseType(typeof(IEnumerable<ClientDescriptor>))]
         public IHttpActionResult GetClientDescriptor()
         {
-            return Invoke(() =>
+            return Invoke<IHttpActionResult>(() =>
             {
                 try
                 {

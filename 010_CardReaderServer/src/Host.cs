@@ -1,6 +1,7 @@
 using System;
 using System.Web.Http;
 using System.Web.Http.Tracing;
+using Gradient.DeviceService.Interfaces;
 using Microsoft.Owin.Hosting;
 
 namespace CardReader.Server

@@ -64,7 +64,7 @@ namespace CardReader.Core.Compose
             {
                 if (result[result.Length - 1] == 1)
                 {
-                    return CardType.Gek;
+                    return CardType.Egk;
                 }
 
                 return CardType.Kvk;
@@ -89,7 +89,7 @@ namespace CardReader.Core.Compose
 
             if (cardReader is OfflineReader)
             {
-                return TerminalType.Offline;
+                return TerminalType.Xml;
             }
 
             var result = ExecuteCommand(Command.ResetCommand).ExpectStatusBytes("9000", "9500");
@@ -102,7 +102,7 @@ namespace CardReader.Core.Compose
             // Status 90xx means a stationary terminal, 95xx a mobile one.
             if (result[result.Length - 2] == 0x90)
             {
-                return TerminalType.Online;
+                return TerminalType.Default;
             }
 
             if (result[result.Length - 2] == 0x95)
@@ -151,8 +151,8 @@ namespace CardReader.Core.Compose
                 return new Tuple<string, CardType>(null, CardType.Unknown);
             }
 
-            // Only the first .card file is handled per call.
-            var card = Directory.GetFiles(offlinePath, "*.card").FirstOrDefault();
+            // Only the oldest .card file is handled per call.
+            var card = Directory.GetFiles(offlinePath, "*.card").OrderBy(File.GetLastWriteTimeUtc).FirstOrDefault();
 
             if (string.IsNullOrEmpty(card))
             {
@@ -163,7 +163,7 @@ namespace CardReader.Core.Compose
             {
                 // A file whose name ends in kvkdata.card is read as the older card, any other as
                 // an electronic card.
-                return card.EndsWith("kvkdata.card") ? new Tuple<string, CardType>(GetKvkXmlData(card, bsnr, lanr), CardType.Kvk) : new Tuple<string, CardType>(GetEgkXmlData(card, bsnr, lanr), CardType.Gek);
+                return card.EndsWith("kvkdata.card") ? new Tuple<string, CardType>(GetKvkXmlData(card, bsnr, lanr), CardType.Kvk) : new Tuple<string, CardType>(GetEgkXmlData(card, bsnr, lanr), CardType.Egk);
             }
             finally
             {
@@ -578,7 +578,7 @@ namespace CardReader.Core.Compose
             var bytecode = command.Bytecode;
 
             var result = cardReader.Data(deviceId, ref destination, ref source, (ushort)bytecode.Length, ref bytecode[0], ref length, ref data[0]).AsReturnCode();
-            if (result.Result != ReturnCode.Completed)
+            if (result.Result != ResultCode.OK)
             {
                 // Any non-completed return code yields an empty array, which callers treat as
                 // failure.

@@ -61,17 +61,17 @@ namespace CardReader.Core.Compose
                 }
 
                 var terminalType = device.Reset();
-                if (terminalType == TerminalType.None)
+                if (terminalType == TerminalType.Unknown)
                 {
                     throw new CardReaderResetException();
                 }
 
                 switch (terminalType)
                 {
-                    case TerminalType.Dummy:
+                    case TerminalType.Test:
                         data = device.GetDummyData();
                         break;
-                    case TerminalType.Stationary:
+                    case TerminalType.Xml:
                         var readStationaryResult = device.GetXmlData(OfflinePath, bsnr, lanr);
                         data = readStationaryResult.Item1;
                         type = readStationaryResult.Item2;

@@ -1,6 +1,6 @@
 using System;
 
-namespace CardReader.Server
+namespace Gradient.DeviceService.Interfaces
 {
     public static class Settings
     {

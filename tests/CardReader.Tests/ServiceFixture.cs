@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using CardReader.Server;
+using Xunit;
+
+namespace CardReader.Tests
+{
+    /// <summary>
+    /// Starts the service once on a free loopback port, from the output folder as the README does,
+    /// with the user's application data in a folder of its own.
+    /// </summary>
+    public sealed class ServiceFixture : IDisposable
+    {
+        public Host Host { get; }
+        public HttpClient Client { get; }
+
+        public ServiceFixture()
+        {
+            var appData = Path.Combine(Path.GetTempPath(), "CardReader.Tests." + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            Host = new Host($"http://localhost:{port}/");
+            Client = new HttpClient { BaseAddress = Host.Uri };
+        }
+
+        public HttpResponseMessage Get(string path) => Client.GetAsync(path).Result;
+
+        public string GetString(string path) => Get(path).Content.ReadAsStringAsync().Result;
+
+        public HttpStatusCode Setup(string uniqueName, ushort port = 1) =>
+            Client.PostAsync($"api/cardreader/Setup?uniqueName={uniqueName}&readerNumber=1&readerPortNumber={port}", new StringContent("")).Result.StatusCode;
+
+        public void Dispose()
+        {
+            Client.Dispose();
+            Host.Dispose();
+        }
+    }
+
+    [CollectionDefinition("Service", DisableParallelization = true)]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture>
+    {
+    }
+}

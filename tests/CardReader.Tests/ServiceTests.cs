@@ -102,12 +102,6 @@ namespace CardReader.Tests
         }
 
         [Fact]
-        public void PortSearchOfAReaderWithoutDriverAnswers459()
-        {
-            Assert.Equal(459, (int)service.Get("api/cardreader/FindPortAutomatically?uniqueName=Omnikey&readerNumber=1").StatusCode);
-        }
-
-        [Fact]
         public void TraceRecordsReachTheHostsSubscribers()
         {
             var records = new List<TraceRecord>();

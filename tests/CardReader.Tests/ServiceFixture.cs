@@ -2,14 +2,13 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using CardReader.Server;
 using Xunit;
 
 namespace CardReader.Tests
 {
     /// <summary>
-    /// Starts the service once on a free loopback port, from the output folder as the README does,
+    /// Starts the service once, from the output folder as the README does,
     /// with the user's application data in a folder of its own.
     /// </summary>
     public sealed class ServiceFixture : IDisposable
@@ -23,12 +22,8 @@ namespace CardReader.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            Host = new Host($"http://localhost:{port}/");
+            // The service's own address, where CardReader.ClientConsole finds it.
+            Host = new Host();
             Client = new HttpClient { BaseAddress = Host.Uri };
         }
 

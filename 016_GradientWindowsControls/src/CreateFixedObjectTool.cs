@@ -52,10 +52,10 @@ namespace Gradient.Windows.Controls
 		protected override IEnumerable<HotkeyGroup> ProvideDefaultHotkeys()
 		{
 			List<HotkeyGroup> list = new List<HotkeyGroup>();
-			list.Add(new HotkeyGroup(Key.LeftCtrl, Key.LeftAlt));
-			list.Add(new HotkeyGroup(Key.RightCtrl, Key.LeftAlt));
-			list.Add(new HotkeyGroup(Key.LeftCtrl, Key.RightAlt));
-			list.Add(new HotkeyGroup(Key.RightCtrl, Key.RightAlt));
+			list.Add(new HotkeyGroup(new[] { Key.LeftCtrl, Key.LeftAlt }, ModifierKeys.Control | ModifierKeys.Alt));
+			list.Add(new HotkeyGroup(new[] { Key.RightCtrl, Key.LeftAlt }, ModifierKeys.Control | ModifierKeys.Alt));
+			list.Add(new HotkeyGroup(new[] { Key.LeftCtrl, Key.RightAlt }, ModifierKeys.Control | ModifierKeys.Alt));
+			list.Add(new HotkeyGroup(new[] { Key.RightCtrl, Key.RightAlt }, ModifierKeys.Control | ModifierKeys.Alt));
 			return list;
 		}
 

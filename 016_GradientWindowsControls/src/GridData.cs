@@ -206,7 +206,7 @@ namespace Gradient.Windows.Controls
             doc.PagePadding = new Thickness(50);
 
             // Druckdokument erstellen
-            Table table = new Table();
+            var table = new System.Windows.Documents.Table();
             table.CellSpacing = 0;
             table.BorderBrush = Brushes.Gray;
             table.BorderThickness = new Thickness(0.5);

@@ -40,10 +40,10 @@ namespace Gradient.Windows.Controls
         protected override IEnumerable<HotkeyGroup> ProvideDefaultHotkeys()
         {
             var groups = new List<HotkeyGroup>();
-            groups.Add(new HotkeyGroup(Key.LeftCtrl, Key.LeftShift));
-            groups.Add(new HotkeyGroup(Key.RightCtrl, Key.LeftShift));
-            groups.Add(new HotkeyGroup(Key.LeftCtrl, Key.RightShift));
-            groups.Add(new HotkeyGroup(Key.RightCtrl, Key.RightShift));
+            groups.Add(new HotkeyGroup(new[] { Key.LeftCtrl, Key.LeftShift }, ModifierKeys.Control | ModifierKeys.Shift));
+            groups.Add(new HotkeyGroup(new[] { Key.RightCtrl, Key.LeftShift }, ModifierKeys.Control | ModifierKeys.Shift));
+            groups.Add(new HotkeyGroup(new[] { Key.LeftCtrl, Key.RightShift }, ModifierKeys.Control | ModifierKeys.Shift));
+            groups.Add(new HotkeyGroup(new[] { Key.RightCtrl, Key.RightShift }, ModifierKeys.Control | ModifierKeys.Shift));
             return groups;
         }
 

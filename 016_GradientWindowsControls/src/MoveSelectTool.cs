@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
-using TelneZo;
 
 namespace Gradient.Windows.Controls
 {
@@ -35,10 +34,10 @@ namespace Gradient.Windows.Controls
         {
             var list = new List<HotkeyGroup>();
             // Every left/right pairing of Ctrl and Shift selects this tool.
-            list.Add(new HotkeyGroup(Key.LeftCtrl, Key.LeftShift));
-            list.Add(new HotkeyGroup(Key.RightCtrl, Key.LeftShift));
-            list.Add(new HotkeyGroup(Key.LeftCtrl, Key.RightShift));
-            list.Add(new HotkeyGroup(Key.RightCtrl, Key.RightShift));
+            list.Add(new HotkeyGroup(new[] { Key.LeftCtrl, Key.LeftShift }, ModifierKeys.Control | ModifierKeys.Shift));
+            list.Add(new HotkeyGroup(new[] { Key.RightCtrl, Key.LeftShift }, ModifierKeys.Control | ModifierKeys.Shift));
+            list.Add(new HotkeyGroup(new[] { Key.LeftCtrl, Key.RightShift }, ModifierKeys.Control | ModifierKeys.Shift));
+            list.Add(new HotkeyGroup(new[] { Key.RightCtrl, Key.RightShift }, ModifierKeys.Control | ModifierKeys.Shift));
             return list;
         }
 

@@ -37,6 +37,7 @@ namespace Gradient.Windows.Controls
         {
             ImageViewer = viewer;
             this.workspace = workspace as FrameworkElement;
+            viewer.Unloaded += OnUnloaded;
 
             // This must come after the workspace is stored, because the change callback calls
             // ShowAdorner, which looks up the workspace's adorner layer. If IsDragging is already
@@ -65,6 +66,10 @@ namespace Gradient.Windows.Controls
             }
             //退出事件处理
             OnTerminate();
+            if (this.ImageViewer != null)
+            {
+                this.ImageViewer.Unloaded -= OnUnloaded;
+            }
             workspace = null;
             this.ImageViewer = null;
             // IsDragging is cleared last, which hides the overlay. The adorner stays in the layer

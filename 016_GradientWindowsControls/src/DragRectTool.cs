@@ -75,6 +75,7 @@ namespace Gradient.Windows.Controls
         {
             ImageViewer = viewer;
             this.workspace = workspace;
+            viewer.Unloaded += OnUnloaded;
             var dragSource = this.GetDragSource();
             dragSource.MouseDown += OnWorkspaceMouseDown;
             dragSource.MouseMove += OnWorkspaceMouseMove;
@@ -93,6 +94,10 @@ namespace Gradient.Windows.Controls
             }
             //退出事件处理
             OnTerminate();
+            if (this.ImageViewer != null)
+            {
+                this.ImageViewer.Unloaded -= OnUnloaded;
+            }
             workspace = null;
             this.ImageViewer = null;
         }

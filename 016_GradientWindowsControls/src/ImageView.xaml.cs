@@ -829,9 +829,9 @@ namespace Gradient.Windows.Controls
         private void ScaleToRectangleCompleted(object sender, EventArgs e)
         {
             this.PanelScaleX = _tmpPanelScaleX;
-            this.outerCanvasTranslate.BeginAnimation(ScaleTransform.ScaleXProperty, null);
+            this.outerCanvasScale.BeginAnimation(ScaleTransform.ScaleXProperty, null);
             this.PanelScaleY = _tmpPanelScaleY;
-            this.outerCanvasTranslate.BeginAnimation(ScaleTransform.ScaleYProperty, null);
+            this.outerCanvasScale.BeginAnimation(ScaleTransform.ScaleYProperty, null);
             this.PanelTranslateX = _tmpPanelTranslateX;
             this.outerCanvasTranslate.BeginAnimation(TranslateTransform.XProperty, null);
             this.PanelTranslateY = _tmpPanelTranslateY;

@@ -1695,8 +1695,18 @@ namespace Gradient.Windows.Controls
             }
         }
 
+        /// <summary>
+        /// The visible part of the workspace, in unzoomed workspace units.
+        /// </summary>
         private void RefreshViewportRect()
         {
+            if (scrollViewer == null)
+            {
+                return;
+            }
+
+            ViewportRect = new Rect(scrollViewer.HorizontalOffset / Zoom, scrollViewer.VerticalOffset / Zoom,
+                scrollViewer.ViewportWidth / Zoom, scrollViewer.ViewportHeight / Zoom);
         }
 
         /// <summary>

@@ -635,7 +635,7 @@ namespace Gradient.Windows.Controls
 			var viewer = ImageViewer.FindImageViewer(this);
 			if (viewer == null)
 				return false;
-			return SetValidWidth(RectHeight + heightDelta, viewer, false) &&
+			return SetValidHeight(RectHeight + heightDelta, viewer, false) &&
 				   SetValidY(Y + yDelta, viewer, false);
 		}
 

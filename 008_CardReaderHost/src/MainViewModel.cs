@@ -13,6 +13,7 @@ using CardReader.Host.Output;
 using Gradient.Windows.Input;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
+using TraceLevel = System.Web.Http.Tracing.TraceLevel;
 
 namespace CardReader.Host
 {

@@ -164,4 +164,59 @@ namespace CardReader.Host.Output
 			return builder.ToString();
 		}
 	}
+
+	/// <summary>
+	/// The fields of TextProvider as CSV: a header line, then a line for each record, separated by
+	/// semicolons, each field quoted.
+	/// </summary>
+	public class CsvProvider : IOutputProvider
+	{
+		private readonly IEnumerable<TraceRecord> dataSource;
+
+		public string DefaultExt
+		{
+			get { return ".csv"; }
+		}
+
+		public string Filter
+		{
+			get { return "CSV(.csv)|*.csv"; }
+		}
+
+		public CsvProvider(IEnumerable<TraceRecord> source)
+		{
+			this.dataSource = source;
+		}
+
+		public byte[] CreateBytes()
+		{
+			return Encoding.Unicode.GetBytes(this.CreateText());
+		}
+
+		public IDataObject CreateDataObject()
+		{
+			var text = this.CreateText();
+			var dataObj = new DataObject();
+			dataObj.SetText(text);
+			dataObj.SetData(DataFormats.CommaSeparatedValue, text);
+			return dataObj;
+		}
+
+		private string CreateText()
+		{
+			var builder = new StringBuilder();
+			builder.AppendLine(ToLine("Zeitstempel", "Information", "Fehler", "Stufe", "Status", "Operation", "Art", "Url"));
+			foreach (var item in this.dataSource)
+			{
+				builder.AppendLine(ToLine(item.Timestamp, item.Message, item.Exception, item.Level, item.Status, item.Operation, item.Kind, item.Request));
+			}
+
+			return builder.ToString();
+		}
+
+		private static string ToLine(params object[] fields)
+		{
+			return string.Join(";", fields.Select(f => "\"" + string.Format("{0}", f).Replace("\"", "\"\"") + "\""));
+		}
+	}
 }

@@ -25,6 +25,9 @@ namespace CardReader.Tests
             // The service's own address, where CardReader.ClientConsole finds it.
             Host = new Host();
             Client = new HttpClient { BaseAddress = Host.Uri };
+            // Web API finds its controllers in the assemblies loaded at its first request; it runs
+            // before the tests load CardReader.Silverlight, whose WPF references Mono lacks.
+            Get("api/Test/Get");
         }
 
         public HttpResponseMessage Get(string path) => Client.GetAsync(path).Result;

@@ -2,6 +2,7 @@ namespace CardReader.Silverlight.Controls
 {
     using System;
     using System.Windows.Input;
+    using GalaSoft.MvvmLight.Helpers;
 
     /// <summary>
     /// ICommand that holds its delegates only weakly, so commands do not keep their view model

@@ -49,7 +49,7 @@ namespace Gradient.Windows.Controls
         protected override System.Collections.Generic.IEnumerable<HotkeyGroup> ProvideDefaultHotkeys()
         {
             List<HotkeyGroup> keys = new List<HotkeyGroup>();
-            keys.Add(new HotkeyGroup(new Key[] { Key.LeftCtrl, Key.LeftShift }));
+            keys.Add(new HotkeyGroup(new Key[] { Key.LeftCtrl, Key.LeftShift }, ModifierKeys.Control | ModifierKeys.Shift));
             return keys;
         }
 

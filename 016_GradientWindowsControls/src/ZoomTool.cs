@@ -14,8 +14,8 @@ namespace Gradient.Windows.Controls
         protected override System.Collections.Generic.IEnumerable<HotkeyGroup> ProvideDefaultHotkeys()
         {
             List<HotkeyGroup> keys = new List<HotkeyGroup>();
-            keys.Add(new HotkeyGroup(new Key[] { Key.LeftAlt }));
-            keys.Add(new HotkeyGroup(new Key[] { Key.RightAlt }));
+            keys.Add(new HotkeyGroup(new Key[] { Key.LeftAlt }, ModifierKeys.Alt));
+            keys.Add(new HotkeyGroup(new Key[] { Key.RightAlt }, ModifierKeys.Alt));
             return keys;
         }
 

@@ -73,6 +73,18 @@ namespace CardReader.Tests
         }
 
         [Fact]
+        public void EgkVersion301FromTheSecondRecordIsReportedAs303()
+        {
+            using (var terminal = new Terminal(3))
+            {
+                terminal.InsertEgk(Versichertendaten.Dokumente[0], Version.Take(5).Concat(new byte[] { 0x00, 0x30, 0x00, 0x00, 0x01 }).ToArray(), StationaryStatus);
+                service.Setup("Cherry ST2000", 3);
+
+                Assert.Equal("3.0.3", XDocument.Parse(service.GetString("api/cardreader/GetData")).Root.Attribute("Version").Value);
+            }
+        }
+
+        [Fact]
         public void MobileTerminalGivesItsStoredEgkOnce()
         {
             using (var terminal = new Terminal(2, mobile: true))

@@ -333,7 +333,7 @@ namespace CardReader.Core.Compose
             if (version != null)
             {
                 // Version 3.0.1 read through the second command is reported as 3.0.3.
-                if (version.Major == 3 && version.Minor == 0 && version.Revision == 1)
+                if (version.Major == 3 && version.Minor == 0 && version.Build == 1)
                 {
                     return new Version(3, 0, 3);
                 }

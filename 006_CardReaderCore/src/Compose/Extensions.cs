@@ -198,7 +198,7 @@ namespace CardReader.Core.Compose
             var firstname = ToFileNamePart(doc.FindNodeValue("Vorname"));
             var lastname = ToFileNamePart(doc.FindNodeValue("Nachname"));
             var fileExtension = type == CardType.Kvk ? "_kvkdata.card" : "_gekdata.card";
-            return !string.IsNullOrEmpty(lastname) && !string.IsNullOrEmpty(lastname)
+            return !string.IsNullOrEmpty(firstname) && !string.IsNullOrEmpty(lastname)
                 ? $"{date}_{firstname}_{lastname}{fileExtension}"
                 : $"{date}{fileExtension}";
         }

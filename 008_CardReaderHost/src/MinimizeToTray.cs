@@ -31,6 +31,7 @@ namespace CardReader.Host
                 this.window = window;
                 window.StateChanged += HandleStateChanged;
                 window.Closing += HandleClosing;
+                window.Closed += HandleClosed;
             }
 
             /// <summary>
@@ -97,6 +98,11 @@ namespace CardReader.Host
                     e.Cancel = true;
                     window.WindowState = WindowState.Minimized;
                 }
+            }
+
+            private void HandleClosed(object sender, EventArgs e)
+            {
+                notifyIcon?.Dispose();
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Http.Tracing;
 using System.Windows;
@@ -42,6 +43,7 @@ namespace CardReader.Host.Output
 
 		public Task<string> CreateFile(bool open = false)
 		{
+			// Runs on the UI thread, since the save dialog must be shown there.
 			return Task.Factory.StartNew(
 				() =>
 				{
@@ -67,7 +69,10 @@ namespace CardReader.Host.Output
 					}
 
 					return filename;
-				});
+				},
+				CancellationToken.None,
+				TaskCreationOptions.None,
+				TaskScheduler.FromCurrentSynchronizationContext());
 		}
 	}
 
@@ -77,7 +82,7 @@ namespace CardReader.Host.Output
 
 		public string DefaultExt
 		{
-			get { return ".text"; }
+			get { return ".txt"; }
 		}
 
 		public string Filter

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Web.Http.Dispatcher;
@@ -11,9 +12,8 @@ namespace CardReader.Server
         public ICollection<Assembly> GetAssemblies()
         {
             var assemblies = AppDomain.CurrentDomain.GetAssemblies().ToList();
-            // The relative path resolves against the process working directory, not the executable
-            // folder, so starting elsewhere makes this throw.
-            var controllerAssemblies = Assembly.LoadFrom(@".\CardReader.Controller.dll");
+            // The controller assembly lies beside the executable, whatever the working directory.
+            var controllerAssemblies = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CardReader.Controller.dll"));
             assemblies.Add(controllerAssemblies);
 
             return assemblies;

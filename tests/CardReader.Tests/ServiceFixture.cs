@@ -8,7 +8,7 @@ using Xunit;
 namespace CardReader.Tests
 {
     /// <summary>
-    /// Starts the service once, from the output folder as the README does,
+    /// Starts the service once, from a working directory other than the output folder,
     /// with the user's application data in a folder of its own.
     /// </summary>
     public sealed class ServiceFixture : IDisposable
@@ -20,7 +20,7 @@ namespace CardReader.Tests
         {
             var appData = Path.Combine(Path.GetTempPath(), "CardReader.Tests." + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            Environment.CurrentDirectory = Path.GetTempPath();
 
             // The service's own address, where CardReader.ClientConsole finds it.
             Host = new Host();

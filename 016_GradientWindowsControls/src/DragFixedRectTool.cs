@@ -70,10 +70,10 @@ namespace Gradient.Windows.Controls
             {
                 this.ImageViewer.Unloaded -= OnUnloaded;
             }
+            // The overlay leaves the layer with the tool; the next Init makes a new one.
+            OnUnloaded(this, null);
             workspace = null;
             this.ImageViewer = null;
-            // IsDragging is cleared last, which hides the overlay. The adorner stays in the layer
-            // and is only made visible again later.
             this.IsDragging = false;
 
         }

@@ -98,6 +98,8 @@ namespace Gradient.Windows.Controls
             {
                 this.ImageViewer.Unloaded -= OnUnloaded;
             }
+            // The overlay leaves the layer with the tool.
+            OnUnloaded(this, null);
             workspace = null;
             this.ImageViewer = null;
         }
@@ -177,9 +179,9 @@ namespace Gradient.Windows.Controls
             if (!dragSource.IsMouseCaptured || !this.IsDragging) return;
             Point point = e.GetPosition(dragSource);
             point = CorrectDragPoint(point, dragSource);
-            // The bounds come from the drag source's actual size and are tested against the
-            // corrected point.
-            bool isOutsideOfWorkspace = point.X < 0 || point.Y < 0 || point.X > (dragSource as FrameworkElement).ActualWidth || point.Y > (dragSource as FrameworkElement).ActualHeight;
+            // The bounds come from the workspace's actual size, in whose coordinates the corrected
+            // point is.
+            bool isOutsideOfWorkspace = point.X < 0 || point.Y < 0 || point.X > (this.workspace as FrameworkElement).ActualWidth || point.Y > (this.workspace as FrameworkElement).ActualHeight;
             // With LimitToWorkspace set, points outside are dropped, so the rectangle stays at the
             // last point that was inside.
             if (this.LimitToWorkspace & isOutsideOfWorkspace) return;

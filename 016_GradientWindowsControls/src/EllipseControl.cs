@@ -62,6 +62,7 @@ namespace Gradient.Windows.Controls
         public EllipseControl()
         {
             this.Unloaded += OnUnloaded;
+            this.Loaded += OnLoaded;
         }
 
         public double X
@@ -184,6 +185,14 @@ namespace Gradient.Windows.Controls
         /// Removing the adorner and dropping the reference makes the next show create a fresh one
         /// in whatever layer exists then. The reference is cleared even when no layer can be found.
         /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (this.ShowDecorator)
+            {
+                this.ShowAdorner();
+            }
+        }
+
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             if (this.adorner != null)
@@ -289,7 +298,7 @@ namespace Gradient.Windows.Controls
             {
                 return false;
             }
-            return this.SetValidWidth(this.EllipseWidth + widthDelta, viewer, false) &&
+            return this.SetValidWidth(this.EllipseWidth + widthDelta, this.X + xDelta, viewer, false) &&
                 this.SetValidX(this.X + xDelta, viewer, false);
         }
 
@@ -300,13 +309,13 @@ namespace Gradient.Windows.Controls
             {
                 return false;
             }
-            return this.SetValidHeight(this.EllipseHeight + heightDelta, viewer, false) &&
+            return this.SetValidHeight(this.EllipseHeight + heightDelta, this.Y + yDelta, viewer, false) &&
                 this.SetValidY(this.Y + yDelta, viewer, false);
         }
 
         /// <summary>
         /// Width and X are checked and applied one after the other, each on its own result, and the
-        /// width is checked against the X from before the shift.
+        /// width is checked against the shifted X.
         /// </summary>
         public void ResizeWidth(double widthDelta, double xDelta)
         {
@@ -315,7 +324,7 @@ namespace Gradient.Windows.Controls
             {
                 return;
             }
-            this.SetValidWidth(this.EllipseWidth + widthDelta, viewer, true);
+            this.SetValidWidth(this.EllipseWidth + widthDelta, this.X + xDelta, viewer, true);
             this.SetValidX(this.X + xDelta, viewer, true);
         }
 
@@ -326,21 +335,21 @@ namespace Gradient.Windows.Controls
             {
                 return;
             }
-            this.SetValidHeight(this.EllipseHeight + heightDelta, viewer, true);
+            this.SetValidHeight(this.EllipseHeight + heightDelta, this.Y + yDelta, viewer, true);
             this.SetValidY(this.Y + yDelta, viewer, true);
         }
 
         /// <summary>
-        /// Zero is accepted. The right edge is taken as X plus the new EllipseWidth: X 300 with
-        /// width 250 fails in a 500 workspace.
+        /// Zero is accepted. The right edge is taken as the given x plus the new EllipseWidth: x 300
+        /// with width 250 fails in a 500 workspace.
         /// </summary>
-        private bool SetValidWidth(double width, ImageViewer viewer, bool doChange)
+        private bool SetValidWidth(double width, double x, ImageViewer viewer, bool doChange)
         {
             if (width < 0)
             {
                 return false;
             }
-            if (this.X + width > viewer.WorkspaceWidth)
+            if (x + width > viewer.WorkspaceWidth)
             {
                 return false;
             }
@@ -351,13 +360,13 @@ namespace Gradient.Windows.Controls
             return true;
         }
 
-        private bool SetValidHeight(double height, ImageViewer viewer, bool doChange)
+        private bool SetValidHeight(double height, double y, ImageViewer viewer, bool doChange)
         {
             if (height < 0)
             {
                 return false;
             }
-            if (this.Y + height > viewer.WorkspaceHeight)
+            if (y + height > viewer.WorkspaceHeight)
             {
                 return false;
             }

@@ -39,8 +39,8 @@ namespace Gradient.Windows.Controls
         {
             ColumnHeaderContext context = this.DataContext as ColumnHeaderContext;
             // With no rows there is no item to read the property type from, so the list stays
-            // unset.
-            if (context == null || context.DataGrid.Items.Count == 0)
+            // unset. A list built at an earlier load keeps its ticks.
+            if (context == null || context.DataGrid.Items.Count == 0 || this.FilterValues != null)
                 return;
             // The column's type is taken from the first row only, so all rows are assumed to share
             // that type.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows;
 
@@ -142,9 +143,17 @@ namespace Gradient.Windows.Controls
 				builder.AppendLine();
 			}
 
-			// Clipboard.SetText can throw if another process holds the clipboard.
-			Clipboard.SetText(builder.ToString());
-			MessageBox.Show(ExceptionResources.CopyDone);
+			// Clipboard.SetText throws if another process holds the clipboard; the dialog then
+			// shows why instead of closing the application.
+			try
+			{
+				Clipboard.SetText(builder.ToString());
+				MessageBox.Show(ExceptionResources.CopyDone);
+			}
+			catch (ExternalException ex)
+			{
+				MessageBox.Show(ex.Message);
+			}
 		}
 	}
 }

@@ -1075,8 +1075,8 @@ namespace Gradient.Windows.Controls {
                     // cache was built from the first row's type only.
                     object value = pair.Property.GetValue(item, null);
                     if(pair.SubProperty != null) {
-                        // A null parent value is passed straight to the nested getter.
-                        value = pair.SubProperty.GetValue(value, null);
+                        // A null parent value has no nested value.
+                        value = value == null ? null : pair.SubProperty.GetValue(value, null);
                     }
                     Binding binding = kvp.Key.Binding;
                     if(binding != null && binding.Converter != null) {
@@ -1152,12 +1152,13 @@ namespace Gradient.Windows.Controls {
                 Binding binding = null;
                 DataGridBoundColumn bc = column as DataGridBoundColumn;
                 DataGridComboBoxColumn cc = column as DataGridComboBoxColumn;
+                // A multi-binding or a binding without a path gives no name here.
                 if(bc != null && bc.Binding != null) {
                     binding = bc.Binding as Binding;
-                    propertyName = binding.Path.Path;
+                    propertyName = binding?.Path?.Path;
                 } else if(cc != null && cc.SelectedItemBinding != null) {
                     binding = cc.SelectedItemBinding as Binding;
-                    propertyName = binding.Path.Path;
+                    propertyName = binding?.Path?.Path;
                 }
 
                 if(propertyName == null) {
@@ -1168,7 +1169,7 @@ namespace Gradient.Windows.Controls {
                     }
 
                     if(binding != null) {
-                        propertyName = binding.Path.Path;
+                        propertyName = binding.Path?.Path ?? string.Empty;
                     } else {
                         propertyName = string.Empty;
                     }
@@ -1186,15 +1187,16 @@ namespace Gradient.Windows.Controls {
                 PropertyPair pair = null;
                 //maybe it is a subpropertyinfo?
                 if(property == null && binding != null && propertyName.Split('.').Length == 2) {
+                    string parentPropertyName = propertyName.Split('.').First();
                     string actualPropertyName = propertyName.Split('.').Last();
                     property = (from a in properties.SelectMany(propertyInfo => propertyInfo.PropertyType.GetProperties(), (propertyInfo, subPropertyInfo) => new { propertyInfo, subPropertyInfo })
-                                where a.subPropertyInfo.Name == actualPropertyName
+                                where a.propertyInfo.Name == parentPropertyName && a.subPropertyInfo.Name == actualPropertyName
                                 select a.subPropertyInfo).FirstOrDefault();
 
                     // The pair holds the parent property and the nested property, so
                     // FilterCallback can read item.Parent first and then Parent.Sub.
                     pair = new PropertyPair((from a in properties.SelectMany(propertyInfo => propertyInfo.PropertyType.GetProperties(), (propertyInfo, subPropertyInfo) => new { propertyInfo, subPropertyInfo })
-                                             where property == a.subPropertyInfo
+                                             where a.propertyInfo.Name == parentPropertyName && property == a.subPropertyInfo
                                              select a.propertyInfo).FirstOrDefault(), property);
                 } else if(property != null) {
                     pair = new PropertyPair(property, null);

@@ -39,8 +39,8 @@ namespace Gradient.Windows.Controls
 
             var view = CollectionViewSource.GetDefaultView(dataGrid.ItemsSource);
             // Property metadata comes from the first item only, so every row is read as that type;
-            // an empty grid throws here.
-            type = dataGrid.Items[0].GetType();
+            // an empty grid has no columns to read and gives an empty table.
+            type = dataGrid.Items.Count > 0 ? dataGrid.Items[0].GetType() : typeof(object);
             // Only properties whose type is sealed, not an interface and not an array are
             // exportable, e.g. string, int or DateTime, but not a list or an unsealed class.
             var pinfos = type.GetProperties().Where(p => !p.PropertyType.IsInterface && !p.PropertyType.IsArray && p.PropertyType.IsSealed).ToArray();
@@ -68,8 +68,10 @@ namespace Gradient.Windows.Controls
                 var boundColumn = column as DataGridBoundColumn;
                 if (boundColumn != null && boundColumn.Binding != null)
                 {
-                    path = (boundColumn.Binding as Binding).Path.Path;
-                    format = (boundColumn.Binding as Binding).StringFormat;
+                    // A multi-binding or a binding without a path gives no path, and the column is
+                    // dropped.
+                    path = (boundColumn.Binding as Binding)?.Path?.Path;
+                    format = (boundColumn.Binding as Binding)?.StringFormat;
                 }
                 else // ColumnBindingHelper
                 {
@@ -78,7 +80,7 @@ namespace Gradient.Windows.Controls
                         b = FilterGrid.GetColumnBinding(column) as Binding;
                     if (b != null)
                     {
-                        path = b.Path.Path;
+                        path = b.Path?.Path;
                         format = b.StringFormat;
                     }
                 }
@@ -255,9 +257,11 @@ namespace Gradient.Windows.Controls
                             row.Cells.Add(GetCell(this.Data[i, j].ToString()));
                         else
                         {
-                            // The binding's StringFormat is wrapped into a composite format, e.g.
-                            // "N2" becomes "{0:N2}".
-                            string value = String.Format("{0:" + this.headerInfos[j].Format + "}", this.Data[i, j]);
+                            // A plain StringFormat is wrapped into a composite format, e.g. "N2"
+                            // becomes "{0:N2}"; one that is composite already, such as "{0:N2} €",
+                            // is used as it is.
+                            string format = this.headerInfos[j].Format.Contains("{") ? this.headerInfos[j].Format : "{0:" + this.headerInfos[j].Format + "}";
+                            string value = String.Format(format, this.Data[i, j]);
                             row.Cells.Add(GetCell(value));
                         }
                     }

@@ -67,12 +67,9 @@ namespace Gradient.Windows.Controls
             }
         }
 
-        /// <summary>
-        /// Only BitmapSource values (or null) pass this cast.
-        /// </summary>
         static private void OnSourceChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            ((ImageView)obj).Source = (BitmapSource)args.NewValue;
+            ((ImageView)obj).Source = (ImageSource)args.NewValue;
         }
 
         #endregion

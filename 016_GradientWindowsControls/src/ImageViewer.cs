@@ -875,7 +875,7 @@ namespace Gradient.Windows.Controls
         private List<IRotatableControl> GetRotateItems(object item)
         {
             var items = Items.OfType<object>().Select(i => new { item = i, container = ItemContainerGenerator.ContainerFromItem(i) as ImageViewerItem })
-                .Where(a => a.container.IsSelected).Select(a => a.container).Where(s => s.ShapeElement != null && s.ShapeElement is IRotatableControl).Select(s => s.ShapeElement as IRotatableControl).ToList();
+                .Where(a => a.container != null && a.container.IsSelected).Select(a => a.container).Where(s => s.ShapeElement != null && s.ShapeElement is IRotatableControl).Select(s => s.ShapeElement as IRotatableControl).ToList();
 
             if (item != null)
             {
@@ -1517,9 +1517,9 @@ namespace Gradient.Windows.Controls
                 newHorizontalOffset = Math.Max(previousRatioW * eventArgs.ExtentWidth - mousePosition.X, 0);
                 newVerticalOffset = Math.Max(previousRatioH * eventArgs.ExtentHeight - mousePosition.Y, 0);
 
-                // When both the old extent and the anchor are zero, the ratio is 0/0. Such a step
-                // is dropped without scrolling.
-                if (double.IsNaN(newHorizontalOffset) || double.IsNaN(newVerticalOffset))
+                // When the old extent is zero, the ratio is 0/0 or infinite. Such a step is dropped
+                // without scrolling.
+                if (double.IsNaN(newHorizontalOffset) || double.IsNaN(newVerticalOffset) || double.IsInfinity(newHorizontalOffset) || double.IsInfinity(newVerticalOffset))
                 {
                     return;
                 }

@@ -820,8 +820,10 @@ namespace Gradient.Windows.Controls
             try
             {
                 // Parsing uses the current culture; a value that cannot be converted is reported
-                // in a message box and no cells are changed.
-                if (propType == typeof(int))
+                // in a message box and no cells are changed. An empty value clears nullable cells.
+                if (propType != property.PropertyType && string.IsNullOrEmpty(TransferValue))
+                    convertedValue = null;
+                else if (propType == typeof(int))
                     convertedValue = int.Parse(TransferValue);
                 else if (propType == typeof(bool))
                     convertedValue = bool.Parse(TransferValue);

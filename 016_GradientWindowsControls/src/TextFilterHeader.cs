@@ -118,7 +118,9 @@ namespace Gradient.Windows.Controls
             }
             catch (Exception)
             {
-                HasFilter = false;
+                // Only the regex operation needs the pattern; the plain-text operations still
+                // filter on the text.
+                regex = null;
                 IsFilterValid = false;
             }
 
@@ -127,7 +129,7 @@ namespace Gradient.Windows.Controls
 
         public override bool PassesFilter(object value)
         {
-            if (!HasFilter)
+            if (!HasFilter || (regex == null && SelectedOperation == TextFilterOperation.Regex))
                 return true;
 
             // checks is we are looking for "NULL" otherwise we won't find it
@@ -137,7 +139,7 @@ namespace Gradient.Windows.Controls
                 return value != null;
 
             // no value to check
-            if (value == null || regex == null)
+            if (value == null)
                 return false;
 
             string valueString = value.ToString();

@@ -4,6 +4,7 @@ namespace Gradient.Windows.Controls.Browser
     using System.ComponentModel;
     using System.Linq;
     using System.Net;
+    using System.Windows.Controls;
     using Gradient.Windows.Input;
     using Microsoft.Win32;
 
@@ -79,9 +80,11 @@ namespace Gradient.Windows.Controls.Browser
             try
             {
                 // With no tabs open a new tab is created; otherwise the selected tab navigates to
-                // the current address.
+                // the current address, or reloads when it shows that address already.
                 if (this.webBrowserWindow.WebPages.Pages.Count() == 0)
                     this.webBrowserWindow.WebPages.Add(this.url);
+                else if (this.webBrowserWindow.WebPages.WebPage.Url == this.url)
+                    ((WebBrowser)this.webBrowserWindow.WebPages.WebPage.Content).Refresh();
                 else
                     this.webBrowserWindow.WebPages.WebPage.Url = this.url;
             }

@@ -54,6 +54,15 @@ namespace Gradient.Windows.Controls.Browser
             this.OnPropertyChanged("Page");
         }
 
+        /// <summary>
+        /// A tab chosen by its header becomes the WebPage too.
+        /// </summary>
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            this.WebPage = this.SelectedItem as WebPage;
+        }
+
         private static void OnWebPageChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             WebPage webPage = e.NewValue as WebPage;

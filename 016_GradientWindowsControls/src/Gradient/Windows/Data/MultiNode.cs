@@ -25,7 +25,7 @@ namespace Gradient.Windows.Data
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             List<string> parameterList =
-            (parameter as string ?? "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).ToList();
+            (parameter as string ?? "").Split(new char[] { ',' }, StringSplitOptions.None).Select(p => p.Trim()).ToList();
             // Pads the names to one per value, so values beyond the parameter list get no name and
             // are flattened.
             List<string> paramAllocated = values.Select((value, index) => parameterList.Count > index ? parameterList[index] : String.Empty).ToList();

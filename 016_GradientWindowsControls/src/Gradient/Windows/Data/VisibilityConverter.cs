@@ -25,7 +25,7 @@ namespace Gradient.Windows.Data
                 else if (value is int?)
                     return !((int?)value).HasValue || ((int?)value).Value <= 0 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
                 else
-                    return value == null ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
+                    return value == null ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             }
             else
             {

@@ -33,8 +33,8 @@ namespace CardReader.Silverlight
             try
             {
                 using (var httpClient = new HttpClient())
+                using (var response = await WebRequest.Create(this.baseAddress.AbsoluteUri).GetResponseAsync())
                 {
-                    var response = await WebRequest.Create(this.baseAddress.AbsoluteUri).GetResponseAsync();
                     var httpResponse = response as HttpWebResponse;
                     // A response that is not an HttpWebResponse yields null here, so the
                     // comparison is false rather than throwing.

@@ -21,7 +21,12 @@ namespace CardReader.Tests
         [Fact]
         public void ServiceAvailableFollowsTheService()
         {
-            Assert.True(webApi.ServiceAvailable().Result);
+            // More checks than the connection limit of two: each must give its connection back.
+            for (var i = 0; i < 3; i++)
+            {
+                var available = webApi.ServiceAvailable();
+                Assert.True(available.Wait(TimeSpan.FromSeconds(10)) && available.Result);
+            }
 
             var absent = new WebApi(new Uri("http://localhost:1/"));
             Assert.False(absent.ServiceAvailable().Result);

@@ -63,8 +63,8 @@ namespace CardReader.Silverlight.Controls
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// async void, so any exception from FindPortAutomatically is not observed by a caller.
-        /// AllowSearch stays false after a failure, and only the cursor is reset.
+        /// async void has no caller to observe an error, so it is shown in a message box; search
+        /// is allowed again and the cursor reset either way.
         /// </summary>
         private async void FindPort()
         {
@@ -75,10 +75,14 @@ namespace CardReader.Silverlight.Controls
                 // The second argument is passed as 1, the same value ChooseDevice later hands to
                 // Setup.
                 this.Port = await this.WebApi.FindPortAutomatically(this.device.UniqueName, 1);
-                this.AllowSearch = true;
+            }
+            catch (Exception x)
+            {
+                MessageBox.Show(x.Message, "Fehler bei der Portsuche", MessageBoxButton.OK);
             }
             finally
             {
+                this.AllowSearch = true;
                 this.Cursor = Cursors.Arrow;
             }
         }

@@ -169,12 +169,22 @@ namespace CardReader.Silverlight.Controls
                 {
                     if (dlg.DialogResult == true)
                     {
-                        // The port comes from the dialog, but the device name comes from this
-                        // model's current Device.
-                        await this.WebApi.Setup(this.Device.UniqueName, 1, dlg.ViewModel.Port);
-                        // Refreshes the read button after setup. Its CanExecute still depends only
-                        // on IsEnabled.
-                        this.ReadCommand.RaiseCanExecuteChanged();
+                        try
+                        {
+                            // The port comes from the dialog, but the device name comes from this
+                            // model's current Device. A failed setup shows why.
+                            if (!await this.WebApi.Setup(this.Device.UniqueName, 1, dlg.ViewModel.Port))
+                            {
+                                MessageBox.Show(this.WebApi.Message, "Fehler beim Einrichten des Kartenlesers", MessageBoxButton.OK);
+                            }
+                            // Refreshes the read button after setup. Its CanExecute still depends
+                            // only on IsEnabled.
+                            this.ReadCommand.RaiseCanExecuteChanged();
+                        }
+                        catch (Exception x)
+                        {
+                            MessageBox.Show(x.Message, "Fehler beim Einrichten des Kartenlesers", MessageBoxButton.OK);
+                        }
                     }
                 };
         }

@@ -262,9 +262,9 @@ namespace CardReader.Controller
         /// </summary>
         private T Invoke<T>(Func<T> method, params object[] args)
         {
-            // ExecuteSynchronously keeps continuations on the worker thread; the caller only waits
-            // on Result, so no continuation is scheduled elsewhere.
-            var tcs = new TaskCompletionSource<T>(TaskContinuationOptions.ExecuteSynchronously);
+            // Continuations of a completion source run synchronously on the worker thread by
+            // default; the caller only waits on Result, so no continuation is scheduled elsewhere.
+            var tcs = new TaskCompletionSource<T>();
             var worker = new Thread(() =>
             {
                 try

@@ -826,8 +826,10 @@ namespace Gradient.Windows.Controls {
             try {
                 // The text is parsed with the current culture. Types not listed here, such as
                 // decimal or float, receive the raw string, and SetValue then throws into the
-                // catch below.
-                if(type == typeof(int)) {
+                // catch below. An empty text clears nullable cells.
+                if(type != property.PropertyType && string.IsNullOrEmpty(TransferValue)) {
+                    value = null;
+                } else if(type == typeof(int)) {
                     value = int.Parse(TransferValue);
                 } else if(type == typeof(bool)) {
                     value = bool.Parse(TransferValue);

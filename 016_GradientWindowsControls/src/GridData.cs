@@ -345,7 +345,7 @@ namespace Gradient.Windows.Controls
                 {
                     // Every field, including the last, ends with a semicolon, so each line has a
                     // trailing separator.
-                    builder.AppendFormat("{0};", CleanUpHeaderName(headerInfo.Name));
+                    builder.AppendFormat("{0};", CleanUpHeaderName(headerInfo.Name).Replace(';', ',').Replace('\r', ' '));
                 });
 
                 // Spaltenwerte schreiben

@@ -223,7 +223,7 @@ namespace Gradient.Windows.Controls
 
                 this.outerCanvas.ReleaseMouseCapture();
                 this.innerCanvas.ReleaseMouseCapture();
-                Mouse.OverrideCursor = Cursors.Arrow;
+                Mouse.OverrideCursor = null;
             }
         }
 
@@ -744,6 +744,8 @@ namespace Gradient.Windows.Controls
             {
                 this._animationSpeedUp = Math.Min(Math.Max(value, 0.1), 10.0);
                 this._storyboard.SetSpeedRatio(this, this._animationSpeedUp);
+                // Storyboards begun later take the speed-up from their own ratio.
+                this._storyboard.SpeedRatio = this._animationSpeedUp;
                 // The interval is built from the current animation time, so set AnimationTime
                 // first. For example, a time of 1.0 with a speed-up of 4 gives 0.25 s.
                 this._dispatcherTimer.Interval = TimeSpan.FromSeconds(this._animationTime / this._animationSpeedUp);
@@ -932,7 +934,7 @@ namespace Gradient.Windows.Controls
         private System.Windows.Threading.DispatcherTimer _dispatcherTimer;
         public void StartBlinkForegroundImageVersusBackground()
         {
-            this._dispatcherTimer.Interval = TimeSpan.FromSeconds(this._animationTime);
+            this._dispatcherTimer.Interval = TimeSpan.FromSeconds(this._animationTime / this._animationSpeedUp);
             // Call Stop before starting again. Each Start adds another Tick handler, and two
             // toggles per tick cancel out.
             this._dispatcherTimer.Tick += new EventHandler(dispatcherTimerTick);

@@ -746,12 +746,13 @@ namespace Gradient.Windows.Controls
         static ImageViewer()
         {
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ImageViewer), new FrameworkPropertyMetadata(typeof(ImageViewer)));
+            // Class handlers serve every instance, so they are registered once.
+            EventManager.RegisterClassHandler(typeof(ImageViewer), System.Windows.Controls.Primitives.Selector.SelectedEvent, new RoutedEventHandler(OnItemSelected));
+            EventManager.RegisterClassHandler(typeof(ImageViewer), System.Windows.Controls.Primitives.Selector.UnselectedEvent, new RoutedEventHandler(OnItemUnselected));
         }
 
         public ImageViewer()
         {
-            EventManager.RegisterClassHandler(typeof(ImageViewer), System.Windows.Controls.Primitives.Selector.SelectedEvent, new RoutedEventHandler(OnItemSelected));
-            EventManager.RegisterClassHandler(typeof(ImageViewer), System.Windows.Controls.Primitives.Selector.UnselectedEvent, new RoutedEventHandler(OnItemUnselected));
 
             AddHandler(UIElement.PreviewMouseWheelEvent, new MouseWheelEventHandler(OnMouseWheel));
             // Every resize re-applies the scale mode; for None and FitToZoom this only re-clamps

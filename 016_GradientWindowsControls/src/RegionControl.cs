@@ -504,11 +504,14 @@ namespace Gradient.Windows.Controls
             {
                 // No points: the control goes back to the origin state and the guide lines are
                 // switched off.
+                translateTransform.X = 0;
+                translateTransform.Y = 0;
                 OffsetX = 0;
                 OffsetY = 0;
                 PointCollection = null;
                 ShowPredictionLine = false;
                 ShowFirstLine = false;
+                ShowSecondPredictionLine = false;
                 FirstPoint = null;
                 SecondPoint = null;
             }

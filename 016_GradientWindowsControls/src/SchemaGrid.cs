@@ -557,7 +557,9 @@ namespace Gradient.Windows.Controls
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                MessageBox.Show("Konnte die Zeilen nicht einfügen:\n" + ex.Message);
+            }
         }
 
         #endregion
@@ -595,7 +597,9 @@ namespace Gradient.Windows.Controls
                     view.Filter = new Predicate<object>(FilterCallback);
                 }
                 catch (Exception ex)
-                { }
+                {
+                    MessageBox.Show("Konnte die Zeilen nicht filtern:\n" + ex.Message);
+                }
             }
 
             // The timer is stopped after one tick, so each burst of changes gives exactly one
@@ -863,8 +867,8 @@ namespace Gradient.Windows.Controls
             var column = Columns.Where(c => c.Header == headerContext).FirstOrDefault();
 
             // The filter key is looked up through the header object; columns whose filter was
-            // never used hold a null entry and do not match, so they are not recorded as removed.
-            string columnName = columnFilters.Keys.Where(key => columnFilters[key] != null && columnFilters[key].DataContext == headerContext).FirstOrDefault();
+            // never used hold a null entry under their property name.
+            string columnName = columnFilters.Keys.Where(key => columnFilters[key] != null && columnFilters[key].DataContext == headerContext).FirstOrDefault() ?? headerContext.PropertyName;
             if (!string.IsNullOrEmpty(columnName) && columnFilters.ContainsKey(columnName))
             {
                 columnFilters.Remove(columnName);
@@ -1257,7 +1261,7 @@ namespace Gradient.Windows.Controls
             // presenter gets built.
             if (presenter == null)
             {
-                ScrollIntoView(itemContainer, targetColumn);
+                ScrollIntoView(item, targetColumn);
                 presenter = GetVisualChild<DataGridCellsPresenter>(itemContainer);
             }
 

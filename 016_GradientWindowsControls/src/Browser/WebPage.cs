@@ -25,7 +25,11 @@ namespace Gradient.Windows.Controls.Browser
             this.Content = this.webBrowser;
 
             this.pageHeader = new PageHeader();
-            this.pageHeader.Button.Click += (s, e) => this.pages.Items.Remove(this);
+            this.pageHeader.Button.Click += (s, e) =>
+            {
+                this.pages.Items.Remove(this);
+                this.webBrowser.Dispose();
+            };
             this.Header = this.pageHeader;
         }
 

@@ -51,12 +51,17 @@ namespace CardReader.ClientConsole
                 var clientDescriptor = proxy.GetClientDescriptor().Result;
                 Console.WriteLine("List of devices:");
                 Console.WriteLine("-------------------------------------------");
-                Console.WriteLine(clientDescriptor.ToString());
+                Console.WriteLine(clientDescriptor?.ToString() ?? "No client descriptor found!");
                 Console.WriteLine("-------------------------------------------");
 
                 Console.WriteLine("List of devices:");
                 Console.WriteLine("-------------------------------------------");
-                var devices = proxy.GetDevices().Result.ToList();
+                var devices = proxy.GetDevices().Result?.ToList();
+                if (devices == null)
+                {
+                    Console.WriteLine("No devices found!");
+                    return;
+                }
                 var indexDevice = 0;
                 foreach (var device in devices)
                 {
@@ -69,9 +74,14 @@ namespace CardReader.ClientConsole
                 {
                     Console.WriteLine("Enter index of device:");
                     int index;
-                    // Input that cannot be parsed becomes -1, which the range check below always
-                    // rejects, so the prompt repeats.
-                    if (!int.TryParse(Console.ReadLine(), out index))
+                    // The end of the input ends the session. Input that cannot be parsed becomes
+                    // -1, which the range check below always rejects, so the prompt repeats.
+                    var line = Console.ReadLine();
+                    if (line == null)
+                    {
+                        return;
+                    }
+                    if (!int.TryParse(line, out index))
                     {
                         index = -1;
                     }
@@ -125,9 +135,8 @@ namespace CardReader.ClientConsole
 
                     var command = Console.ReadLine();
                     // The match ignores case but not surrounding spaces, so "EXIT" ends the loop
-                    // and " exit" does not. A null line at end of input does not exit either; it
-                    // triggers another read.
-                    if (!String.IsNullOrWhiteSpace(command) && String.Compare(command, "exit", StringComparison.OrdinalIgnoreCase) == 0)
+                    // and " exit" does not. A null line at end of input ends it too.
+                    if (command == null || !String.IsNullOrWhiteSpace(command) && String.Compare(command, "exit", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         break;
                     }

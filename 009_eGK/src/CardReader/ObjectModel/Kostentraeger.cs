@@ -375,9 +375,7 @@ namespace CardReader.ObjectModel
             {
                 if (versichertenartId == value) return;
                 versichertenartId = value;
-                // Raises "Versichertenart", not "VersichertenartId"; a binding to this property's
-                // own name is not notified.
-                OnPropertyChanged("Versichertenart");
+                OnPropertyChanged(nameof(VersichertenartId));
             }
         }
 

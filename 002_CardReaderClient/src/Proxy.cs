@@ -113,15 +113,11 @@ namespace CardReader.Client
             }
         }
 
-        /// <summary>
-        /// Query values are inserted unescaped, so a uniqueName containing '&amp;' or '#' changes
-        /// the request.
-        /// </summary>
         public async Task<ushort> FindPortAutomatically(string uniqueName, ushort readerNumber = 1)
         {
             using (var client = new HttpClient())
             {
-                var route = $"../api/cardreader/FindPortAutomatically/?uniqueName={uniqueName}&readerNumber={readerNumber}";
+                var route = $"../api/cardreader/FindPortAutomatically/?uniqueName={Uri.EscapeDataString(uniqueName)}&readerNumber={readerNumber}";
                 var fullUri = new Uri(uri, route);
 
                 HttpResponseMessage result = await client.GetAsync(fullUri);
@@ -150,7 +146,7 @@ namespace CardReader.Client
                 // The body is empty; all settings travel in the query string, but a JSON content
                 // type is still sent.
                 var data = new StringContent(string.Empty, Encoding.UTF8, "application/json");
-                var route = $"../api/cardreader/Setup/?uniqueName={uniqueName}&readerNumber={readerNumber}&readerPortNumber={readerPortNumber}";
+                var route = $"../api/cardreader/Setup/?uniqueName={Uri.EscapeDataString(uniqueName)}&readerNumber={readerNumber}&readerPortNumber={readerPortNumber}";
                 var fullUri = new Uri(uri, route);
 
                 var response = await client.PostAsync(fullUri, data);

@@ -145,7 +145,7 @@ namespace CardReader.Silverlight
             {
                 using (var httpClient = new HttpClient())
                 {
-                    var uri = new Uri(this.baseAddress, $"../api/cardreader/FindPortAutomatically/?uniqueName={uniqueName}&readerNumber={readerNumber}");
+                    var uri = new Uri(this.baseAddress, $"../api/cardreader/FindPortAutomatically/?uniqueName={Uri.EscapeDataString(uniqueName)}&readerNumber={readerNumber}");
                     var responseMessage = await httpClient.GetAsync(uri);
 
                     // Callers can tell the two failure kinds apart by the return value. An
@@ -179,7 +179,7 @@ namespace CardReader.Silverlight
                     // An empty JSON body is posted because every setting travels in the query
                     // string.
                     var content = new StringContent(string.Empty, Encoding.UTF8, "application/json");
-                    var uriText = $"../api/cardreader/Setup/?uniqueName={uniqueName}&readerNumber={readerNumber}&readerPortNumber={readerPortNumber}";
+                    var uriText = $"../api/cardreader/Setup/?uniqueName={Uri.EscapeDataString(uniqueName)}&readerNumber={readerNumber}&readerPortNumber={readerPortNumber}";
                     var uri = new Uri(this.baseAddress, uriText);
                     var response = await httpClient.PostAsync(uri, content);
                     var success = response.IsSuccessStatusCode;

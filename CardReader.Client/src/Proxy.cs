@@ -52,7 +52,7 @@ namespace CardReader.Client
                     }
                     else
                     {
-                        var jsonString = await response.Content.ReadAsStringAsync();
+                        await response.Content.ReadAsStringAsync();
                     }
 
                     // Null means the service answered 200; callers treat a non-null result as the
@@ -126,7 +126,7 @@ namespace CardReader.Client
                 {
                     // Zero doubles as the failure value, so a real port 0 cannot be told apart
                     // from an error.
-                    return Convert.ToUInt16(0);
+                    return 0;
                 }
 
                 var jsonString = await result.Content.ReadAsStringAsync();
@@ -179,7 +179,7 @@ namespace CardReader.Client
 
                 // Checked after the success test because 204 passes that test but carries no card
                 // data.
-                if (result.StatusCode == System.Net.HttpStatusCode.NoContent)
+                if (result.StatusCode == HttpStatusCode.NoContent)
                 {
                     return null;
                 }

@@ -1,5 +1,4 @@
 using CardReader.Common;
-using CardReader.Controller;
 using CardReader.Core.Model;
 using CardReader.Interfaces.Service;
 using Gradient.DeviceService.Interfaces;

@@ -85,8 +85,7 @@ namespace CardReader.Core.Compose
         public static bool HasStatusBytes(this byte[] source, params string[] param)
         {
             var statusBytes = $"{source[source.Length - 2]:X2}{source[source.Length - 1]:X2}";
-            var result = param.Contains(statusBytes);
-            return result;
+            return param.Contains(statusBytes);
         }
 
         public static ReturnCode AsReturnCode(this sbyte source)
@@ -169,10 +168,10 @@ namespace CardReader.Core.Compose
 
         public static void LoadCard(this XmlDocument source, string fileName)
         {
-            using (var passwordFile = File.OpenText(fileName))
+            using (var cardFile = File.OpenText(fileName))
             {
                 var serial = Encryption.GetSerialNumber();
-                var encodedData = passwordFile.ReadToEnd();
+                var encodedData = cardFile.ReadToEnd();
                 var plainData = Encryption.DecryptString(encodedData, serial);
                 source.InnerXml = plainData;
             }

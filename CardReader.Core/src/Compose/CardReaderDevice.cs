@@ -192,8 +192,8 @@ namespace CardReader.Core.Compose
 
             SelectGekFile();
 
-            var personalen = ReadEgkInsurance();
-            if (personalen.Length == 0)
+            var insuranceData = ReadEgkInsurance();
+            if (insuranceData.Length == 0)
             {
                 return null;
             }
@@ -201,13 +201,13 @@ namespace CardReader.Core.Compose
             // The first four header words are big-endian offsets: personal data from posP to posV,
             // protected data from posG to posGE. Example: bytes 00 08 00 40 give posP 8, posV 64,
             // so 56 bytes are taken.
-            var posP = BitConverter.ToInt16(personalen.Take(2).Reverse().ToArray(), 0);
-            var posV = BitConverter.ToInt16(personalen.Skip(2).Take(2).Reverse().ToArray(), 0);
-            var rawP = personalen.Skip(posP).Take(posV - posP).ToArray().AsXElement();
+            var posP = BitConverter.ToInt16(insuranceData.Take(2).Reverse().ToArray(), 0);
+            var posV = BitConverter.ToInt16(insuranceData.Skip(2).Take(2).Reverse().ToArray(), 0);
+            var rawP = insuranceData.Skip(posP).Take(posV - posP).ToArray().AsXElement();
             var rawE = ReadEgkPersonal().AsXElement();
 
-            var posG = BitConverter.ToInt16(personalen.Skip(4).Take(2).Reverse().ToArray(), 0);
-            var posGE = BitConverter.ToInt16(personalen.Skip(6).Take(2).Reverse().ToArray(), 0);
+            var posG = BitConverter.ToInt16(insuranceData.Skip(4).Take(2).Reverse().ToArray(), 0);
+            var posGE = BitConverter.ToInt16(insuranceData.Skip(6).Take(2).Reverse().ToArray(), 0);
 
             // A zero or negative protected-data offset means that section is missing, and null is
             // passed in its place.
@@ -218,7 +218,7 @@ namespace CardReader.Core.Compose
                 return egk1.Serialize();
             }
 
-            var rawG = personalen.Skip(posG).Take(posGE - posG).ToArray().AsXElement();
+            var rawG = insuranceData.Skip(posG).Take(posGE - posG).ToArray().AsXElement();
             var egk2 = new EGK(version, einlesezeitpunkt, null, new[] { rawP, rawE, rawG }, bsnr, lanr);
 
             return egk2.Serialize();
@@ -239,19 +239,19 @@ namespace CardReader.Core.Compose
             var einlesezeitpunkt = status.GetValue(145).GetGermanDate();
             var zulassungsnummer = status.GetValue(146);
 
-            var personalen = ReadMobileEgkInsurance();
-            if (personalen.Length == 0)
+            var insuranceData = ReadMobileEgkInsurance();
+            if (insuranceData.Length == 0)
             {
                 return null;
             }
 
-            var posP = BitConverter.ToInt16(personalen.Take(2).Reverse().ToArray(), 0);
-            var posV = BitConverter.ToInt16(personalen.Skip(2).Take(2).Reverse().ToArray(), 0);
-            var rawP = personalen.Skip(posP).Take(posV - posP).ToArray().AsXElement();
+            var posP = BitConverter.ToInt16(insuranceData.Take(2).Reverse().ToArray(), 0);
+            var posV = BitConverter.ToInt16(insuranceData.Skip(2).Take(2).Reverse().ToArray(), 0);
+            var rawP = insuranceData.Skip(posP).Take(posV - posP).ToArray().AsXElement();
             var rawE = ReadMobileEgkPersonal().AsXElement();
 
-            var posG = BitConverter.ToInt16(personalen.Skip(4).Take(2).Reverse().ToArray(), 0);
-            var posGE = BitConverter.ToInt16(personalen.Skip(6).Take(2).Reverse().ToArray(), 0);
+            var posG = BitConverter.ToInt16(insuranceData.Skip(4).Take(2).Reverse().ToArray(), 0);
+            var posGE = BitConverter.ToInt16(insuranceData.Skip(6).Take(2).Reverse().ToArray(), 0);
 
             if (posG <= 0)
             {
@@ -260,7 +260,7 @@ namespace CardReader.Core.Compose
                 return egk1.Serialize();
             }
 
-            var rawG = personalen.Skip(posG).Take(posGE - posG).ToArray().AsXElement();
+            var rawG = insuranceData.Skip(posG).Take(posGE - posG).ToArray().AsXElement();
             var egk2 = new EGK(null, einlesezeitpunkt, zulassungsnummer, new[] { rawP, rawE, rawG }, bsnr, lanr);
 
             return egk2.Serialize();
@@ -359,11 +359,11 @@ namespace CardReader.Core.Compose
                 // "0030010003", so 3, 1, 3; any non-digit makes parsing fail and yields null.
                 var version = string.Join(string.Empty, result.Take(5).Select(b => b.ToString("X2")));
 
-                var id = int.Parse(version.Substring(0, 3));
-                var mi = int.Parse(version.Substring(3, 3));
-                var ma = int.Parse(version.Substring(6, 4));
+                var major = int.Parse(version.Substring(0, 3));
+                var minor = int.Parse(version.Substring(3, 3));
+                var build = int.Parse(version.Substring(6, 4));
 
-                return new Version(id, mi, ma);
+                return new Version(major, minor, build);
             }
             catch (Exception)
             {

@@ -13,11 +13,11 @@ namespace CardReader.Host
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            var obj = values.GetValue(0);
+            var value = values[0];
 
-            if (obj is TraceRecord)
+            if (value is TraceRecord)
             {
-                var record = obj as TraceRecord;
+                var record = value as TraceRecord;
                 switch (record.Level)
                 {
                     case TraceLevel.Warn:
@@ -30,7 +30,7 @@ namespace CardReader.Host
                         break;
                 }
             }
-            return values.GetValue(1);
+            return values[1];
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

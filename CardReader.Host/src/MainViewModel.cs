@@ -56,9 +56,9 @@ namespace CardReader.Host
                 icon = greenIcon;
                 isRunning = true;
             }
-            catch (Exception exeption)
+            catch (Exception exception)
             {
-                Log(exeption);
+                Log(exception);
                 status = "Fehler";
                 icon = redIcon;
                 isRunning = false;
@@ -207,11 +207,11 @@ namespace CardReader.Host
         /// <summary>
         /// Each inner exception gets its own error record, outermost first.
         /// </summary>
-        private void Log(Exception exeption)
+        private void Log(Exception exception)
         {
-            Log(new TraceRecord(null, null, TraceLevel.Error) { Exception = exeption, Status = HttpStatusCode.InternalServerError });
-            if (exeption.InnerException != null)
-                Log(exeption.InnerException);
+            Log(new TraceRecord(null, null, TraceLevel.Error) { Exception = exception, Status = HttpStatusCode.InternalServerError });
+            if (exception.InnerException != null)
+                Log(exception.InnerException);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -32,13 +32,13 @@ namespace CardReader.Host.Output
 		{
 			// Must be created on the UI thread: the clipboard can only be set there, while the
 			// text is built on a pool thread.
-			TaskScheduler pUITask = TaskScheduler.FromCurrentSynchronizationContext();
+			TaskScheduler uiScheduler = TaskScheduler.FromCurrentSynchronizationContext();
 			// Passing true keeps the clipboard content after the application exits.
 			return Task.Factory
 				.StartNew(() => this.dataOutputProvider.CreateDataObject())
 				.ContinueWith(
 					t => Clipboard.SetDataObject(t.Result, true),
-					pUITask);
+					uiScheduler);
 		}
 
 		public Task<string> CreateFile(bool open = false)

@@ -7,7 +7,7 @@ namespace CardReader.Server
 {
     public class Startup
     {
-        public void Configuration(Owin.IAppBuilder appBuilder)
+        public void Configuration(IAppBuilder appBuilder)
         {
             // Registered before Web API, so requests to "/" get the welcome page and never reach a
             // controller.

@@ -13,8 +13,8 @@ namespace CardReader.Server
         {
             var assemblies = AppDomain.CurrentDomain.GetAssemblies().ToList();
             // The controller assembly lies beside the executable, whatever the working directory.
-            var controllerAssemblies = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CardReader.Controller.dll"));
-            assemblies.Add(controllerAssemblies);
+            var controllerAssembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CardReader.Controller.dll"));
+            assemblies.Add(controllerAssembly);
 
             return assemblies;
         }

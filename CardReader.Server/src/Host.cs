@@ -26,10 +26,10 @@ namespace CardReader.Server
             host = WebApp.Start<Startup>(Settings.GetServiceBaseAddress(Environment.Is64BitProcess));
         }
 
-        public Host(string baseAdress)
+        public Host(string baseAddress)
         {
-            Uri = new Uri(baseAdress);
-            host = WebApp.Start<Startup>(baseAdress);
+            Uri = new Uri(baseAddress);
+            host = WebApp.Start<Startup>(baseAddress);
         }
 
         public Host(Uri uri)

@@ -32,7 +32,6 @@ namespace CardReader.Silverlight
             this.message = "Service Available()";
             try
             {
-                using (var httpClient = new HttpClient())
                 using (var response = await WebRequest.Create(this.baseAddress.AbsoluteUri).GetResponseAsync())
                 {
                     var httpResponse = response as HttpWebResponse;

@@ -157,7 +157,7 @@ namespace CardReader.Silverlight
                     }
                     else
                     {
-                        return Convert.ToUInt16(0);
+                        return 0;
                     }
                 }
             }

@@ -42,10 +42,10 @@ namespace Gradient.Windows.Controls
         /// Unlike X and Y, the size properties carry no layout flags.
         /// </summary>
         public static readonly DependencyProperty EllipseWidthProperty = DependencyProperty.Register(
-            "EllipseWidth", typeof(double), typeof(EllipseControl), new UIPropertyMetadata(Convert.ToDouble(0)));
+            "EllipseWidth", typeof(double), typeof(EllipseControl), new UIPropertyMetadata(0.0));
 
         public static readonly DependencyProperty EllipseHeightProperty = DependencyProperty.Register(
-            "EllipseHeight", typeof(double), typeof(EllipseControl), new UIPropertyMetadata(Convert.ToDouble(0)));
+            "EllipseHeight", typeof(double), typeof(EllipseControl), new UIPropertyMetadata(0.0));
 
         public static readonly DependencyProperty IsSelectedProperty =
             DependencyProperty.Register("IsSelected", typeof (bool), typeof (EllipseControl),

@@ -153,11 +153,8 @@ namespace CardReader.Core.Model
         {
             get { return Exceptions.XmlError; }
         }
-        /// <summary>
-        /// string.Format with no arguments returns the text unchanged.
-        /// </summary>
         public CardReaderXmlError(Exception innerException = null)
-            : base(string.Format("Fehler beim erstellen der CardReader XML Datei."), innerException)
+            : base("Fehler beim erstellen der CardReader XML Datei.", innerException)
         {
         }
     }
@@ -169,7 +166,7 @@ namespace CardReader.Core.Model
             get { return Exceptions.XmlFolderError; }
         }
         public CardReaderXmlFolderError(Exception innerException = null)
-            : base(string.Format("Fehler beim erstellen des Ordners für die CardReader XML Datei."), innerException)
+            : base("Fehler beim erstellen des Ordners für die CardReader XML Datei.", innerException)
         {
         }
     }
@@ -181,7 +178,7 @@ namespace CardReader.Core.Model
             get { return Exceptions.XmlSaveFileError; }
         }
         public CardReaderXmlSaveFileError(Exception innerException = null)
-            : base(string.Format("Fehler beim speichern der XML Datei in den Offline Pfad. Überprüfen Sie die Schreib- und Leserechte."), innerException)
+            : base("Fehler beim speichern der XML Datei in den Offline Pfad. Überprüfen Sie die Schreib- und Leserechte.", innerException)
         {
         }
     }
@@ -195,12 +192,7 @@ namespace CardReader.Core.Model
         {
             // Exceptions not derived from HttpException all map to 501, so reader errors stay
             // distinguishable from other failures.
-            return exception is HttpException ? exception.Cast<HttpException>().HttpStatusCode : 501;
-        }
-
-        private static T Cast<T>(this Exception exception) where T : Exception
-        {
-            return exception as T;
+            return exception is HttpException httpException ? httpException.HttpStatusCode : 501;
         }
     }
 }

@@ -72,9 +72,9 @@ namespace CardReader.Core.Compose
                         data = device.GetDummyData();
                         break;
                     case TerminalType.Xml:
-                        var readStationaryResult = device.GetXmlData(OfflinePath, bsnr, lanr);
-                        data = readStationaryResult.Item1;
-                        type = readStationaryResult.Item2;
+                        var xmlResult = device.GetXmlData(OfflinePath, bsnr, lanr);
+                        data = xmlResult.Item1;
+                        type = xmlResult.Item2;
                         break;
                     default:
                         type = device.Request();
@@ -100,8 +100,7 @@ namespace CardReader.Core.Compose
 
                         if (terminalType == TerminalType.Mobile)
                         {
-                            var eraseResult = device.Erase();
-                            if (!eraseResult)
+                            if (!device.Erase())
                             {
                                 throw new CardReaderEraseException();
                             }

@@ -95,8 +95,7 @@ namespace CardReader.Core.Compose
                 new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
 
             var decryptedData = DecryptString(data, pdb.GetBytes(32), pdb.GetBytes(16));
-            var base64String = Encode.ISO885915.GetString(decryptedData);
-            return base64String;
+            return Encode.ISO885915.GetString(decryptedData);
         }
     }
 }

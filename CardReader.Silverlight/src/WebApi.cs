@@ -181,9 +181,8 @@ namespace CardReader.Silverlight
                     var uriText = $"../api/cardreader/Setup/?uniqueName={Uri.EscapeDataString(uniqueName)}&readerNumber={readerNumber}&readerPortNumber={readerPortNumber}";
                     var uri = new Uri(this.baseAddress, uriText);
                     var response = await httpClient.PostAsync(uri, content);
-                    var success = response.IsSuccessStatusCode;
                     // Only the status code counts, and the response body is ignored.
-                    return success;
+                    return response.IsSuccessStatusCode;
                 }
             }
             catch (Exception exception)
@@ -209,8 +208,7 @@ namespace CardReader.Silverlight
                         // A blank or whitespace-only body means no insured person was read and
                         // yields null without deserialising. Null is also returned when the
                         // response check fails or an exception occurs.
-                        var versichterte = string.IsNullOrWhiteSpace(text) ? null : Versicherter.Deserialize(text);
-                        return versichterte;
+                        return string.IsNullOrWhiteSpace(text) ? null : Versicherter.Deserialize(text);
                     }
                 }
             }
